@@ -1,0 +1,196 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Net;
+using System.Runtime;
+using System.IO;
+using System.Diagnostics;
+using dravora;
+
+
+namespace update
+{
+    public partial class Form1 : Form
+    {
+
+        public Form1(string[] args)
+        {
+            InitializeComponent();
+            if (jest("-f", args))
+            {
+                try
+                {
+                    WebClient client = new WebClient();
+                    client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed);
+                    client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(ProgressChanged);
+                    client.DownloadFile(new Uri("http://203.0.113.10/mobile/aw-kom/update.exe"), "update_nowy.exe");
+                    client.Dispose();
+                }
+                catch (WebException)
+                {
+                    richTextBox1.Text = "Połączenie z serwerem zostało przerwane";
+                }
+                if (File.Exists("update_nowy.exe"))
+                {
+                    string pathx;
+                    pathx = "d.bat";
+                    FileStream fsx = new FileStream(pathx, FileMode.Create, FileAccess.Write);
+                    File.SetAttributes(pathx, FileAttributes.Normal);
+                    StreamWriter strwx = new StreamWriter(fsx);
+                    string txtx = "@echo off\r\ntaskkill /f /im \"update.exe\"\r\ndel update.exe\r\ncopy update_nowy.exe update.exe\r\ndel update_nowy.exe\r\nstart update.exe\r\nexit";
+                    strwx.Write(txtx);
+                    strwx.Close();
+                    fsx.Close();
+                    Process.Start("d.bat");
+                    Application.Exit();
+                }
+                else
+                {
+                    File.Delete("d.bat");
+                    Process.Start("update.exe");
+                    Application.Exit();
+                }
+            }
+            else
+            {
+                sprawdz();
+            }
+        }
+
+        private bool jest(string tekst, string[] tab)
+        {
+            int licznik = 0;
+            foreach (string wiersz in tab)
+            {
+                if (wiersz.Equals(tekst))
+                {
+                    licznik++;
+                }
+            }
+            if (licznik > 0)
+            {
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+
+        private void sprawdz()
+        {
+            if (File.Exists("d.bat"))
+            {
+                File.Delete("d.bat"); 
+            }
+            if (!File.Exists("config.xml"))
+            {
+                download(tab1[indeks], tab2[indeks]);
+                postep += "Pobieranie komunikatora:\r\n";
+            }
+            else
+            {
+                pokaz("Sprawdzanie posiadanej wersji...");
+                XMLEditor xml = new XMLEditor("config.xml", "config");
+                string wersja_lokalna = xml.odczytaj_dane("wersja");
+                string wersja_zdalna = null;
+                WebClient client = new WebClient();
+                try
+                {
+                    wersja_zdalna = client.DownloadString("http://203.0.113.10/mobile/aw-kom/version.txt");
+
+                    string[] wersjalok = wersja_zdalna.Split(".".ToCharArray());
+                    string[] wersjaz = wersja_lokalna.Split(".".ToCharArray());
+                    int wering = Convert.ToInt32(wersjaz[0]) * 100 + Convert.ToInt32(wersjaz[1]) * 10 + Convert.ToInt32(wersjaz[2]);
+                    int wering2 = Convert.ToInt32(wersjalok[0]) * 100 + Convert.ToInt32(wersjalok[1]) * 10 + Convert.ToInt32(wersjalok[2]);
+                    if (wering < wering2)
+                    {
+                        postep += "Aktualizacja:\r\n";
+                        xml.dodaj_dane("wersja", wersja_zdalna);
+                        download(tab1[0], tab2[0]);
+                    }
+                    else
+                    {
+                        postep += "Posiadasz aktualną wersję AW-Kom";
+                    }
+                    pokaz("");
+                }
+                catch (WebException ex)
+                {
+                    richTextBox1.Text = ex.Message;
+                }
+            }
+        }
+
+        private void download(string adres, string plik)
+        {
+            pokaz("Pobieranie " + tab2[indeks] + "...");
+            if (File.Exists("aw-kom.exe"))
+            {
+                try
+                {
+                    Process[] procName = Process.GetProcessesByName("aw-kom");
+                    foreach (Process prcs in procName)
+                    {
+                        prcs.Kill();
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }
+            try
+            {
+                WebClient client = new WebClient();
+                client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed);
+                client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(ProgressChanged);
+                client.DownloadFileAsync(new Uri(adres), plik);
+                client.Dispose();
+            }
+            catch (WebException)
+            {
+                richTextBox1.Text = "Połączenie z serwerem zostało przerwane";
+            }
+            pokaz("Pobrano.");
+        }
+
+        private void ProgressChanged(object sender, DownloadProgressChangedEventArgs e)
+        {
+        }
+
+
+        private void Completed(object sender, AsyncCompletedEventArgs e)
+        {
+            indeks += 1;
+            if (indeks <= 3)
+            {
+                download(tab1[indeks], tab2[indeks]);
+            }
+            else
+            {
+                pokaz("Zakończono pobieranie.");
+                Process.Start("AW-Kom");
+                Application.Exit();
+            }
+        }
+
+        private void pokaz(string tekst)
+        {
+            postep += tekst+"\r\n";
+            richTextBox1.Text = postep;
+        }
+
+        private void button2_Click(object sender, EventArgs e)
+        {
+            Application.Exit();
+        }
+
+        private void button1_Click(object sender, EventArgs e)
+        {
+            this.indeks = 0;
+            download(tab1[0], tab2[0]);
+        }
+
+
+    }
+}
