@@ -65,6 +65,18 @@ namespace tests
         }
 
         [Fact]
+        public void NieudanePobranieNieZapisujeWersjiINieUruchamiaKomunikatora()
+        {
+            File.Delete(Path.Combine(serwer, "beep.wav"));
+            File.WriteAllText("config.xml", "<config><wersja>1.0.0</wersja></config>");
+            Form1 form = new Form1(new string[0]);
+            Czekaj(() => File.Exists("komunikator.log"), 2);
+            Assert.Equal("Połączenie z serwerem zostało przerwane", form.Controls["richTextBox1"].Text);
+            Assert.False(File.Exists("komunikator.log"));
+            Assert.Equal("1.0.0", new dravora.XMLEditor("config.xml", "config").odczytaj_dane("wersja"));
+        }
+
+        [Fact]
         public void TaSamaWersjaNiczegoNiePobiera()
         {
             File.WriteAllText("config.xml", "<config><wersja>1.2.0</wersja></config>");

@@ -86,6 +86,7 @@ namespace update
         private string[] tab1 = { "http://203.0.113.10/mobile/aw-kom/aw-kom.exe", "http://203.0.113.10/mobile/aw-kom/beep.wav", "http://203.0.113.10/mobile/aw-kom/Newtonsoft.Json.dll", "http://203.0.113.10/mobile/aw-kom/WebSocket4Net.dll"};
         private string[] tab2 = { "aw-kom.exe", "beep.wav", "Newtonsoft.Json.dll", "WebSocket4Net.dll" };
         private int indeks = 0;
+        private string nowa_wersja = null;
 
     }
 }

@@ -106,7 +106,7 @@ namespace update
                     if (wering < wering2)
                     {
                         postep += "Aktualizacja:\r\n";
-                        xml.dodaj_dane("wersja", wersja_zdalna);
+                        nowa_wersja = wersja_zdalna;
                         download(tab1[0], tab2[0]);
                     }
                     else
@@ -161,6 +161,11 @@ namespace update
 
         private void Completed(object sender, AsyncCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                richTextBox1.Text = "Połączenie z serwerem zostało przerwane";
+                return;
+            }
             indeks += 1;
             if (indeks <= 3)
             {
@@ -169,6 +174,10 @@ namespace update
             else
             {
                 pokaz("Zakończono pobieranie.");
+                if (nowa_wersja != null)
+                {
+                    new XMLEditor("config.xml", "config").dodaj_dane("wersja", nowa_wersja);
+                }
                 Process.Start("AW-Kom");
                 Application.Exit();
             }
