@@ -101,8 +101,8 @@ namespace update
 
                     string[] wersjalok = wersja_zdalna.Split(".".ToCharArray());
                     string[] wersjaz = wersja_lokalna.Split(".".ToCharArray());
-                    int wering = Convert.ToInt32(wersjaz[0]) * 100 + Convert.ToInt32(wersjaz[1]) * 10 + Convert.ToInt32(wersjaz[2]);
-                    int wering2 = Convert.ToInt32(wersjalok[0]) * 100 + Convert.ToInt32(wersjalok[1]) * 10 + Convert.ToInt32(wersjalok[2]);
+                    int wering = Convert.ToInt32(wersjaz[0]) * 1000000 + Convert.ToInt32(wersjaz[1]) * 1000 + Convert.ToInt32(wersjaz[2]);
+                    int wering2 = Convert.ToInt32(wersjalok[0]) * 1000000 + Convert.ToInt32(wersjalok[1]) * 1000 + Convert.ToInt32(wersjalok[2]);
                     if (wering < wering2)
                     {
                         postep += "Aktualizacja:\r\n";
