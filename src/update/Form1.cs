@@ -133,6 +133,7 @@ namespace update
                     foreach (Process prcs in procName)
                     {
                         prcs.Kill();
+                        prcs.WaitForExit();
                     }
                 }
                 catch (Exception)
