@@ -125,6 +125,7 @@ namespace update
         private void download(string adres, string plik)
         {
             pokaz("Pobieranie " + tab2[indeks] + "...");
+            button1.Enabled = false;
             if (File.Exists("aw-kom.exe"))
             {
                 try
@@ -165,6 +166,7 @@ namespace update
             if (e.Error != null)
             {
                 richTextBox1.Text = "Połączenie z serwerem zostało przerwane";
+                button1.Enabled = true;
                 return;
             }
             indeks += 1;
