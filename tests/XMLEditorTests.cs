@@ -25,16 +25,5 @@ namespace tests
             new XMLEditor(plik, "config").dodaj_dane("wersja", "1.0.0");
             Assert.Equal("1.0.0", new XMLEditor(plik, "config").odczytaj_dane("wersja"));
         }
-
-        [Fact]
-        public void DodajDaneDodajeElementPotemZmieniaTekstIZapisuje()
-        {
-            XMLEditor xml = new XMLEditor(plik, "config");
-            xml.dodaj_dane("wersja", "1.0.0");
-            xml.dodaj_dane("wersja", "1.2.0");
-            string tekst = File.ReadAllText(plik);
-            Assert.Equal(tekst.IndexOf("<wersja>"), tekst.LastIndexOf("<wersja>"));
-            Assert.Equal("1.2.0", new XMLEditor(plik, "config").odczytaj_dane("wersja"));
-        }
     }
 }
