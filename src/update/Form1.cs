@@ -99,11 +99,11 @@ namespace update
                 {
                     wersja_zdalna = client.DownloadString("http://203.0.113.10/mobile/aw-kom/version.txt");
 
-                    string[] wersjalok = wersja_zdalna.Split(".".ToCharArray());
-                    string[] wersjaz = wersja_lokalna.Split(".".ToCharArray());
-                    int wering = Convert.ToInt32(wersjaz[0]) * 1000000 + Convert.ToInt32(wersjaz[1]) * 1000 + Convert.ToInt32(wersjaz[2]);
-                    int wering2 = Convert.ToInt32(wersjalok[0]) * 1000000 + Convert.ToInt32(wersjalok[1]) * 1000 + Convert.ToInt32(wersjalok[2]);
-                    if (wering < wering2)
+                    string[] wersjaz = wersja_zdalna.Split(".".ToCharArray());
+                    string[] wersjalok = wersja_lokalna.Split(".".ToCharArray());
+                    int numer_lokalny = Convert.ToInt32(wersjalok[0]) * 1000000 + Convert.ToInt32(wersjalok[1]) * 1000 + Convert.ToInt32(wersjalok[2]);
+                    int numer_zdalny = Convert.ToInt32(wersjaz[0]) * 1000000 + Convert.ToInt32(wersjaz[1]) * 1000 + Convert.ToInt32(wersjaz[2]);
+                    if (numer_lokalny < numer_zdalny)
                     {
                         postep += "Aktualizacja:\r\n";
                         nowa_wersja = wersja_zdalna;
