@@ -83,8 +83,8 @@ namespace update
 
         #endregion
         private string postep = "";
-        private string[] tab1 = { "http://203.0.113.10/mobile/aw-kom/aw-kom.exe", "http://203.0.113.10/mobile/aw-kom/beep.wav", "http://203.0.113.10/mobile/aw-kom/Newtonsoft.Json.dll", "http://203.0.113.10/mobile/aw-kom/WebSocket4Net.dll"};
-        private string[] tab2 = { "aw-kom.exe", "beep.wav", "Newtonsoft.Json.dll", "WebSocket4Net.dll" };
+        private string[] adresy = { "http://203.0.113.10/mobile/aw-kom/aw-kom.exe", "http://203.0.113.10/mobile/aw-kom/beep.wav", "http://203.0.113.10/mobile/aw-kom/Newtonsoft.Json.dll", "http://203.0.113.10/mobile/aw-kom/WebSocket4Net.dll"};
+        private string[] pliki = { "aw-kom.exe", "beep.wav", "Newtonsoft.Json.dll", "WebSocket4Net.dll" };
         private int indeks = 0;
         private string nowa_wersja = null;
 

@@ -85,7 +85,7 @@ namespace update
             }
             if (!File.Exists("config.xml"))
             {
-                download(tab1[indeks], tab2[indeks]);
+                download(adresy[indeks], pliki[indeks]);
                 postep += "Pobieranie komunikatora:\r\n";
             }
             else
@@ -107,7 +107,7 @@ namespace update
                     {
                         postep += "Aktualizacja:\r\n";
                         nowa_wersja = wersja_zdalna;
-                        download(tab1[0], tab2[0]);
+                        download(adresy[0], pliki[0]);
                     }
                     else
                     {
@@ -124,7 +124,7 @@ namespace update
 
         private void download(string adres, string plik)
         {
-            pokaz("Pobieranie " + tab2[indeks] + "...");
+            pokaz("Pobieranie " + pliki[indeks] + "...");
             button1.Enabled = false;
             if (File.Exists("aw-kom.exe"))
             {
@@ -172,7 +172,7 @@ namespace update
             indeks += 1;
             if (indeks <= 3)
             {
-                download(tab1[indeks], tab2[indeks]);
+                download(adresy[indeks], pliki[indeks]);
             }
             else
             {
@@ -200,7 +200,7 @@ namespace update
         private void button1_Click(object sender, EventArgs e)
         {
             this.indeks = 0;
-            download(tab1[0], tab2[0]);
+            download(adresy[0], pliki[0]);
         }
 
 
